@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
-using Ini;
 
 
 namespace WiDiApp

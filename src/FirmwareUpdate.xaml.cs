@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
-using Ini;
 using System.Windows.Markup;
 using System.Runtime.InteropServices;
 using WiDiAgentLib;

@@ -69,7 +69,7 @@ namespace WiDiApp
         private Double m_dIconOpacityDelta = .2;
 
         private String m_strSelectedMac = "";
-        public String m_strAutoConnect;
+        public String m_strAutoConnect = "";
         private String m_strFirmwareVersion;
         private String m_strHardwareVersion;
 

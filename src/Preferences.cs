@@ -164,7 +164,7 @@ namespace WiDiApp
                 uint bitrates;
                 HomePage.s_HomePage.m_Agent.get_EncBitrateMin(out bitrates);
                 this.MinBitrate.Text = bitrates.ToString();
-                HomePage.s_HomePage.m_Agent.get_EncBitrateMaxAveragee(out bitrates);
+                HomePage.s_HomePage.m_Agent.get_EncBitrateMaxAverage(out bitrates);
                 this.MaxAvgBitrate.Text = bitrates.ToString();
                 uint vbrValue;
                 HomePage.s_HomePage.m_Agent.get_EncVBRMode(out vbrValue);
