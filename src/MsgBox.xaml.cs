@@ -113,9 +113,10 @@ namespace WiDiApp
         /// <summary>
         /// Picks a quality label from the sample rate and bit depth, then formats the requirements
         /// message. Only 16-bit audio can get the CD or DVD label. Every other depth or rate falls
-        /// to STUDIO_QUALITY, including 8-bit and rates below 44100.
+        /// to STUDIO_QUALITY, including 8-bit and rates below 44100. AUDIO_REQUIREMENTS, the
+        /// UnsupportedAudioMode page and UnsupportedAudioModePopup all show this text.
         /// </summary>
-        public static MessageBoxResult AUDIO_REQUIREMENTS(int nSamplesPerSec, int nBitsPerSample)
+        public static string AudioRequirementsText(int nSamplesPerSec, int nBitsPerSample)
         {
             string sQualityIndicator;
 
@@ -141,6 +142,11 @@ namespace WiDiApp
             // store the two characters rather than a newline. For example, "A\nB" displays on two
             // lines.
             string sMsg = String.Format(MainWindow.s_MsgBoxInst.FindResource("AUDIO_REQUIREMENTS") as string, nSamplesPerSec, sQualityIndicator, nBitsPerSample).Replace("\\n", "\n");
+            return sMsg;
+        }
+        public static MessageBoxResult AUDIO_REQUIREMENTS(int nSamplesPerSec, int nBitsPerSample)
+        {
+            string sMsg = AudioRequirementsText(nSamplesPerSec, nBitsPerSample);
             // The message is built before the window is restored, so a formatting exception leaves
             // the window state untouched.
             MainWindow.RestoreWindow();

@@ -1,0 +1,68 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+
+namespace WiDiApp
+{
+    /// <summary>
+    /// Asks for the security code the adapter shows on the TV the first time it is connected.
+    /// </summary>
+    public partial class FirstConnect : Page
+    {
+        /// <summary>
+        /// Set by HomePage before it navigates here: true after the adapter rejected the code, so
+        /// the page shows the wrong-code line.
+        /// </summary>
+        public static bool s_bWrongPin = false;
+
+        public FirstConnect()
+        {
+            InitializeComponent();
+
+            if (s_bWrongPin)
+                WrongPin.Visibility = Visibility.Visible;
+
+            PinBox.Focus();
+        }
+
+        private void Button_Click_OK(object sender, RoutedEventArgs e)
+        {
+            HomePage.s_HomePage.m_ConnectedItem.Pin = PinBox.Text;
+
+            // HomePage handles the agent's answer (Pin_Failed, or the connection going on) with its
+            // own NavigationService, which it has only while it is shown. So the frame goes back to
+            // HomePage first, and the code is sent once that navigation has completed.
+            NavigationService ns = NavigationService;
+            if (ns != null)
+            {
+                LoadCompletedEventHandler sendPin = null;
+                sendPin = (s, args) =>
+                {
+                    ns.LoadCompleted -= sendPin;
+                    SendPin();
+                };
+                ns.LoadCompleted += sendPin;
+                ns.Navigate(HomePage.s_HomePage);
+            }
+        }
+
+        private static void SendPin()
+        {
+            try
+            {
+                HomePage.s_HomePage.m_Agent.put_Pin(HomePage.s_HomePage.m_ConnectedItem.Id, HomePage.s_HomePage.m_ConnectedItem.Pin);
+            }
+            catch (Exception exc)
+            {
+                Utils.HandleException(exc);
+            }
+        }
+
+        private void Button_Click_Cancel(object sender, RoutedEventArgs e)
+        {
+            HomePage.s_HomePage.DisconnectPinCancel();
+            NavigationService?.Navigate(HomePage.s_HomePage);
+        }
+    }
+}
