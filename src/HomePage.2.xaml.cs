@@ -477,6 +477,7 @@ namespace WiDiApp
             try
             {
                 m_Agent.put_AdapterOverscanCompensation(m_ConnectedItem.Id, nValue);
+                m_ConnectedItem.OverscanCompensation = nValue;
                 return true;
             }
             catch (Exception exc)
@@ -2030,6 +2031,8 @@ namespace WiDiApp
                 m_ConnectedItem.State = m_ConnectState;
             if(m_ConnectingAnimationTimer != null)
                 m_ConnectingAnimationTimer.Stop();
+            if(m_ConnectStateDelay != null)
+                m_ConnectStateDelay.Stop();
 
             string mac = "";
             if (m_ConnectedItem != null)

@@ -287,7 +287,7 @@ namespace WiDiApp
                         MessageBoxResult rsl = MessageBoxResult.OK;
                         // Asks before moving auto-connect from another adapter to this one;
                         // cancelling unchecks the box and leaves the stored adapter as it was.
-                        if (HomePage.s_HomePage.m_strAutoConnect != HomePage.s_HomePage.m_ConnectedItem.MACAddress)
+                        if ((0 != HomePage.s_HomePage.m_strAutoConnect.Length) && (HomePage.s_HomePage.m_strAutoConnect != HomePage.s_HomePage.m_ConnectedItem.MACAddress))
                             rsl = MsgBox.AUTO_CONNECT_ADAPTER_CHANGED();
                         if (MessageBoxResult.OK == rsl)
                         {
