@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
 
 namespace WiDiAgentLib
 {
@@ -32,6 +33,7 @@ namespace WiDiAgentLib
         private const string c_strAdaptersFile = "Adapters.txt";
         private const int c_hrFirmwareFilesMissing = unchecked((int)0x8015500B);
         private const int c_nFWStepPercent = 20;
+        private const int c_nDiscoveryStepMs = 1000;
 
         [DllImport("user32.dll")]
         private static extern bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
@@ -41,6 +43,8 @@ namespace WiDiAgentLib
         private bool m_bPanStarted = false;
         private List<Adapter> m_Adapters = new List<Adapter>();
         private Adapter m_Connected;
+        private Timer m_DiscoveryTimer;
+        private int m_nNextResult;
 
         private string m_strSessionName;
         private string m_strTargetIP;
@@ -120,8 +124,10 @@ namespace WiDiAgentLib
             m_nMsg = nMsg;
         }
 
+        // A service that has set up discovery reports its topology with the radio state.
         public void InitDiscoveryAndSetup()
         {
+            Post(Notify_Ids.Topology_Configured, m_nRadioState);
         }
 
         public void DeinitDiscoveryAndSetup()
@@ -143,16 +149,52 @@ namespace WiDiAgentLib
 
         // Discovery and adapters
 
+        // Discovery takes time as a radio search does: one adapter's result each step from a
+        // timer thread, then DISCOVERY_COMPLETE.
         public void StartDiscovery()
         {
-            foreach (Adapter a in m_Adapters)
-                Post(Notify_Ids.Discovery_Results, (int)a.Id);
-            Post(Notify_Ids.Discovery_State, (int)_tagDiscoveryStateValues.DISCOVERY_COMPLETE);
+            lock (m_Adapters)
+            {
+                StopDiscovery();
+                m_nNextResult = 0;
+                m_DiscoveryTimer = new Timer(new TimerCallback(PostNextResult), null, c_nDiscoveryStepMs, c_nDiscoveryStepMs);
+            }
+        }
+
+        private void PostNextResult(object state)
+        {
+            lock (m_Adapters)
+            {
+                if (m_DiscoveryTimer == null)
+                    return;
+                if (m_nNextResult < m_Adapters.Count)
+                {
+                    Post(Notify_Ids.Discovery_Results, (int)m_Adapters[m_nNextResult++].Id);
+                }
+                else
+                {
+                    StopDiscovery();
+                    Post(Notify_Ids.Discovery_State, (int)_tagDiscoveryStateValues.DISCOVERY_COMPLETE);
+                }
+            }
+        }
+
+        private void StopDiscovery()
+        {
+            if (m_DiscoveryTimer != null)
+            {
+                m_DiscoveryTimer.Dispose();
+                m_DiscoveryTimer = null;
+            }
         }
 
         public void CancelDiscovery()
         {
-            Post(Notify_Ids.Discovery_State, (int)_tagDiscoveryStateValues.CANCELLED);
+            lock (m_Adapters)
+            {
+                StopDiscovery();
+                Post(Notify_Ids.Discovery_State, (int)_tagDiscoveryStateValues.CANCELLED);
+            }
         }
 
         public void get_Paired(uint id, out int pnPaired)
@@ -423,7 +465,8 @@ namespace WiDiAgentLib
         }
 
         // The stand-in sends nImageSize bytes to the connected adapter, a fifth on each poll of
-        // get_FWUpdateStatus; the poll after the last one finishes the update.
+        // get_FWUpdateStatus; the poll after the last one finishes the update, and the adapter
+        // then restarts with the new firmware: the connection drops and Device_Lost is posted.
         public void FWUpdateStart(string strIniFile, string strIPAddr, uint nBlockSize, uint nImageSize, out int pnResp)
         {
             if (!File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, strIniFile)))
@@ -450,6 +493,8 @@ namespace WiDiAgentLib
             {
                 m_bFWDone = true;
                 m_FWAdapter.FirmwareVersion = m_strFWVersion;
+                m_Connected = null;
+                Post(Notify_Ids.Device_Lost, 0);
             }
 
             pnDone = m_bFWDone ? 1 : 0;
