@@ -6,9 +6,11 @@ namespace WiDiApp
     /// <summary>
     /// Starts the program. Without a switch the splash screen is shown and the main window stays
     /// hidden until HomePage has set up the agent. Each capture switch is followed by the folder
-    /// the images are saved in:
-    ///   /HelpScreens folder     the help screenshots
-    ///   /AllScreens folder      the help screenshots, every other screen and the adapter screens
+    /// the images are saved in, and is started from the exe's folder, where the backgrounds are:
+    ///   /HelpScreens folder     the help screenshots, then their composites, drawn on
+    ///                           backgrounds read from folder\..\..
+    ///   /AllScreens folder      the help screenshots without the composites, every other screen
+    ///                           and the adapter screens
     ///   /AdapterScreens folder  only the adapter (TV) screens
     /// </summary>
     public static class EntryPoint

@@ -16,6 +16,12 @@ namespace WiDiApp
         /// </summary>
         public static bool s_bWrongPin = false;
 
+        /// <summary>
+        /// The frame's navigation, kept past the page's own NavigationService, which is gone once
+        /// HomePage is shown.
+        /// </summary>
+        private NavigationService m_NavigationService;
+
         public FirstConnect()
         {
             InitializeComponent();
@@ -33,22 +39,17 @@ namespace WiDiApp
             // HomePage handles the agent's answer (Pin_Failed, or the connection going on) with its
             // own NavigationService, which it has only while it is shown. So the frame goes back to
             // HomePage first, and the code is sent once that navigation has completed.
-            NavigationService ns = NavigationService;
-            if (ns != null)
+            m_NavigationService = NavigationService;
+            if (m_NavigationService != null)
             {
-                LoadCompletedEventHandler sendPin = null;
-                sendPin = (s, args) =>
-                {
-                    ns.LoadCompleted -= sendPin;
-                    SendPin();
-                };
-                ns.LoadCompleted += sendPin;
-                ns.Navigate(HomePage.s_HomePage);
+                m_NavigationService.LoadCompleted += new LoadCompletedEventHandler(SendPin);
+                m_NavigationService.Navigate(HomePage.s_HomePage);
             }
         }
 
-        private static void SendPin()
+        private void SendPin(object sender, NavigationEventArgs e)
         {
+            m_NavigationService.LoadCompleted -= new LoadCompletedEventHandler(SendPin);
             try
             {
                 HomePage.s_HomePage.m_Agent.put_Pin(HomePage.s_HomePage.m_ConnectedItem.Id, HomePage.s_HomePage.m_ConnectedItem.Pin);

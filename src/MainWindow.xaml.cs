@@ -38,6 +38,10 @@ namespace WiDiApp
         /// </summary>
         public static Boolean s_bEula = false;
 
+        private Window m_SnapshotWindow;
+        private string m_strSnapshotFile;
+        private DispatcherTimer m_SnapshotNext;
+
         public MainWindow()
         {
             // Both are set before HomePage is created, since its constructor uses them.
@@ -112,45 +116,55 @@ namespace WiDiApp
         /// </summary>
         public void Snapshot(Window w, string file, int delayMs, DispatcherTimer next)
         {
+            // One capture is pending at a time: each sequence step starts the next from here.
+            m_SnapshotWindow = w;
+            m_strSnapshotFile = file;
+            m_SnapshotNext = next;
             DispatcherTimer timer = new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(delayMs);
-            timer.Tick += delegate
-            {
-                timer.Stop();
-                string strFile = Path.Combine(EntryPoint.s_strSaveScreenPath, file);
-                if (w != null)
-                {
-                    RenderTargetBitmap bmp = new RenderTargetBitmap((int)w.ActualWidth, (int)w.ActualHeight, 96, 96, PixelFormats.Pbgra32);
-                    bmp.Render(w);
-                    PngBitmapEncoder encoder = new PngBitmapEncoder();
-                    encoder.Frames.Add(BitmapFrame.Create(bmp));
-                    using (FileStream stream = File.Create(strFile))
-                    {
-                        encoder.Save(stream);
-                    }
-                }
-                else
-                {
-                    System.Drawing.Rectangle bounds = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
-                    using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(bounds.Width, bounds.Height))
-                    {
-                        using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bmp))
-                        {
-                            graphics.CopyFromScreen(bounds.Location, System.Drawing.Point.Empty, bounds.Size);
-                        }
-                        bmp.Save(strFile, System.Drawing.Imaging.ImageFormat.Png);
-                    }
-
-                    // An open menu holds the mouse capture.
-                    ContextMenu menu = Mouse.Captured as ContextMenu;
-                    if (menu != null)
-                        menu.IsOpen = false;
-                    else
-                        System.Windows.Forms.SendKeys.SendWait("{ENTER}");
-                }
-                next.Start();
-            };
+            timer.Tick += new EventHandler(SnapshotTimer);
             timer.Start();
+        }
+
+        private void SnapshotTimer(object sender, EventArgs e)
+        {
+            ((DispatcherTimer)sender).Stop();
+            Window w = m_SnapshotWindow;
+            string strFile = Path.Combine(EntryPoint.s_strSaveScreenPath, m_strSnapshotFile);
+            if (w != null)
+            {
+                // What the window shows, without its frame: the root of its template, which
+                // holds the Content and its margin at the top left of the client area.
+                FrameworkElement content = (FrameworkElement)VisualTreeHelper.GetChild(w, 0);
+                RenderTargetBitmap bmp = new RenderTargetBitmap((int)content.ActualWidth, (int)content.ActualHeight, 96, 96, PixelFormats.Pbgra32);
+                bmp.Render(content);
+                PngBitmapEncoder encoder = new PngBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create(bmp));
+                using (FileStream stream = File.Create(strFile))
+                {
+                    encoder.Save(stream);
+                }
+            }
+            else
+            {
+                System.Drawing.Rectangle bounds = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(bounds.Width, bounds.Height))
+                {
+                    using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bmp))
+                    {
+                        graphics.CopyFromScreen(bounds.Location, System.Drawing.Point.Empty, bounds.Size);
+                    }
+                    bmp.Save(strFile, System.Drawing.Imaging.ImageFormat.Png);
+                }
+
+                // An open menu holds the mouse capture.
+                ContextMenu menu = Mouse.Captured as ContextMenu;
+                if (menu != null)
+                    menu.IsOpen = false;
+                else
+                    System.Windows.Forms.SendKeys.SendWait("{ENTER}");
+            }
+            m_SnapshotNext.Start();
         }
 
         private void Properties_SplitButton_Click(object sender, RoutedEventArgs e)

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Linq;
 
 namespace WiDiApp
 {
@@ -35,7 +34,15 @@ namespace WiDiApp
         {
             if (fmt.Equals(ImageFormat.Jpeg))
             {
-                ImageCodecInfo codec = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid);
+                ImageCodecInfo codec = null;
+                foreach (ImageCodecInfo c in ImageCodecInfo.GetImageEncoders())
+                {
+                    if (c.FormatID == ImageFormat.Jpeg.Guid)
+                    {
+                        codec = c;
+                        break;
+                    }
+                }
                 EncoderParameters parameters = new EncoderParameters(1);
                 parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)quality);
                 bmp.Save(file, codec, parameters);
