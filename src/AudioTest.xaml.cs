@@ -108,7 +108,7 @@ namespace WiDiApp
         /// </summary>
         public void PlayEnd(object sender,EventArgs e)
         {
-            s_mp.Position = TimeSpan.MinValue;
+            s_mp.Position = TimeSpan.Zero;
             s_mp.Play();
         }
 

@@ -64,12 +64,14 @@ namespace WiDiApp
 
         private void Button_Click_Yes(object sender, RoutedEventArgs e)
         {
+            m_CountdownTimer.Stop();
             s_bContinue = true;
             this.Close();
         }
 
         private void Button_Click_No(object sender, RoutedEventArgs e)
         {
+            m_CountdownTimer.Stop();
             s_bContinue = false;
             this.Close();
         }

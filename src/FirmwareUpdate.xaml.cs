@@ -251,6 +251,7 @@ namespace WiDiApp
       {
         //Stop Timer
         UpdateStatusTimer.Stop();
+        UpdateStatusTimer.Tick -= new EventHandler(FWUpdateTimer);
 
         //Call cleanup func fw_update_cleanup()  - for thread join and 
         HomePage.s_HomePage.m_Agent.FWUpdateCleanUp();

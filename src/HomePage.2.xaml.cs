@@ -1650,7 +1650,7 @@ namespace WiDiApp
                         "",
                         "",
                         EntryPoint.s_strSaveScreenPath + @"\" + "Security_Configuration_Successful.jpg",
-                        System.Drawing.Imaging.ImageFormat.Png, 16))
+                        System.Drawing.Imaging.ImageFormat.Jpeg, 80))
                         Utils.logMsg("Failed creating Security_Configuration_Successful.jpg");
 
                     m_ConnectState = WiDiClient.ConnectedState.DISCONNECTED;
@@ -2033,6 +2033,10 @@ namespace WiDiApp
                 m_ConnectingAnimationTimer.Stop();
             if(m_ConnectStateDelay != null)
                 m_ConnectStateDelay.Stop();
+            if(m_SignalQuality != null)
+                m_SignalQuality.Stop();
+            if(m_ConnectionTimeout != null)
+                m_ConnectionTimeout.Stop();
 
             string mac = "";
             if (m_ConnectedItem != null)
@@ -3067,8 +3071,8 @@ namespace WiDiApp
                         nConnectionTimeoutPeriod = (int)regkey.GetValue("ConnectionTimeout", c_nConnectionTimeoutPeriod);
                     }
                     // This timer is started before ConnectAll. Wireless_Display_Ready or
-                    // Pin_Request stops it; if neither arrives in time, ConnectionTimeout
-                    // disconnects.
+                    // Pin_Request stops it, as do a failed ConnectAll and the end of the
+                    // connection; if neither arrives in time, ConnectionTimeout disconnects.
                     m_ConnectionTimeout = new DispatcherTimer();
                     m_ConnectionTimeout.Interval = TimeSpan.FromSeconds(nConnectionTimeoutPeriod);
                     m_ConnectionTimeout.Tick += new EventHandler(ConnectionTimeout);
@@ -3078,6 +3082,8 @@ namespace WiDiApp
 
                 catch (Exception exc)
                 {
+                    if (null != m_ConnectionTimeout)
+                        m_ConnectionTimeout.Stop();
                     int hr = Marshal.GetHRForException(exc);
                     if (hr == c_hr5GHzNotSupported)
                     {

@@ -725,7 +725,7 @@ namespace WiDiApp
                             break;
 
                         case SortColumn.ADAPTER_BRAND:
-                            nCompare = String.Compare(x.m_strTVID, y.m_strTVID);
+                            nCompare = String.Compare(x.m_strAdapterManufacturer, y.m_strAdapterManufacturer);
                             break;
 
                         // The stronger signal comes first in ascending order, the reverse of plain

@@ -17,9 +17,9 @@ namespace WiDiApp.Tests
     public class WiDiClientTests
     {
         private static WiDiClient Client(string name, State state = State.DISCONNECTED, bool paired = false,
-            int signal = 50, string mac = "AA:BB:CC:DD:EE:FF", string tvid = "")
+            int signal = 50, string mac = "AA:BB:CC:DD:EE:FF", string brand = "", string tvid = "")
         {
-            return new WiDiClient(0, state, paired, signal, 0, name, "", "", "127.0.0.1", mac, "", "", tvid);
+            return new WiDiClient(0, state, paired, signal, 0, name, "", brand, "127.0.0.1", mac, "", "", tvid);
         }
 
         [Fact]
@@ -57,7 +57,7 @@ namespace WiDiApp.Tests
             yield return new object[] { WiDiClient.SortColumn.PAIRED_STATE, Client("x", paired: true), Client("y") };
             yield return new object[] { WiDiClient.SortColumn.ADAPTER_NAME, Client("Attic"), Client("Bedroom") };
             yield return new object[] { WiDiClient.SortColumn.ADAPTER_ID, Client("x", mac: "FF:FF:FF:FF:12:34"), Client("y", mac: "00:00:00:00:99:01") };
-            yield return new object[] { WiDiClient.SortColumn.ADAPTER_BRAND, Client("x", tvid: "A1"), Client("y", tvid: "B2") };
+            yield return new object[] { WiDiClient.SortColumn.ADAPTER_BRAND, Client("x", brand: "Acme", tvid: "B2"), Client("y", brand: "Brightline", tvid: "A1") };
             yield return new object[] { WiDiClient.SortColumn.SIGNAL_STRENGTH, Client("x", signal: 90), Client("y", signal: 10) };
         }
 
