@@ -3072,7 +3072,7 @@ namespace WiDiApp
                     }
                     // This timer is started before ConnectAll. Wireless_Display_Ready or
                     // Pin_Request stops it, as do a failed ConnectAll and the end of the
-                    // connection; if neither arrives in time, ConnectionTimeout disconnects.
+                    // connection; if no answer arrives in time, ConnectionTimeout disconnects.
                     m_ConnectionTimeout = new DispatcherTimer();
                     m_ConnectionTimeout.Interval = TimeSpan.FromSeconds(nConnectionTimeoutPeriod);
                     m_ConnectionTimeout.Tick += new EventHandler(ConnectionTimeout);
