@@ -9,7 +9,7 @@ namespace WiDiApp
     /// </summary>
     public class HiddenWindow : NativeWindow
     {
-        private const int c_nAgentMessage = 33024;
+        public const int c_nAgentMessage = 33024;
 
         public HiddenWindow()
         {

@@ -182,8 +182,8 @@ namespace WiDiApp
                 else
                 {
                     m_AgentInstance = new WiDiAgent();
-                    m_Agent = (IWiDiAgent)m_AgentInstance;
-                    m_Agent.InitializeHWND("Intel Corporation", MainWindow.s_RegProductName, m_HiddenWnd.Handle, 33024);
+                    m_Agent = m_AgentInstance;
+                    m_Agent.InitializeHWND("Intel Corporation", MainWindow.s_RegProductName, m_HiddenWnd.Handle, HiddenWindow.c_nAgentMessage);
                     Utils.logMsg("InitializeHWND succeeded");
                     m_Agent.get_ConnectionlessStream(out s_nConnectionlessStream);
                     m_Agent.get_DSSim(out s_nDSSim);
@@ -1581,7 +1581,7 @@ namespace WiDiApp
                     if (EntryPoint.s_bAllScreens)
                     {
                         m_AllScreenShots = new DispatcherTimer();
-                        m_AllScreenShots.Interval = new TimeSpan(0, 0, 0, 0, (int)100);
+                        m_AllScreenShots.Interval = new TimeSpan(0, 0, 0, 0, 100);
                         m_AllScreenShots.Tick += new EventHandler(AllScreenShots);
                         m_AllScreenShots.Start();
                         return;
@@ -1809,7 +1809,7 @@ namespace WiDiApp
                 {
                     m_bPanOn = true;
                     m_ScreenShots = new DispatcherTimer();
-                    m_ScreenShots.Interval = new TimeSpan(0, 0, 0, 0, (int)100);
+                    m_ScreenShots.Interval = new TimeSpan(0, 0, 0, 0, 100);
                     m_ScreenShots.Tick += new EventHandler(ScreenShots);
                     m_ScreenShots.Start();
                 }
@@ -2183,7 +2183,7 @@ namespace WiDiApp
                 case Notify_Ids.Topology_Configured:
                     // The agent reports 0 or non-zero. Repeats of the current radio state return
                     // at once, which also skips the RefreshButtonState at the end of this method.
-                    bool b = (value.ToInt32() != 0) ? true : false;
+                    bool b = value.ToInt32() != 0;
                     if (b == s_bRadioOn)
                         return;
                     s_bRadioOn = b;
@@ -2237,7 +2237,7 @@ namespace WiDiApp
                     m_bNoWPA2 = false;
                     try
                     {
-                        m_Agent.StartPan((uint)1);
+                        m_Agent.StartPan(1);
                     }
                     catch (Exception exc)
                     {
@@ -2906,13 +2906,13 @@ namespace WiDiApp
             {
                 // The selected adapter's MAC is captured before sorting and the selection is
                 // restored from it, because sorting changes indexes.
-                if (s_list.Count > ClientList.SelectedIndex && (int)ClientList.SelectedIndex >= 0)
+                if (s_list.Count > ClientList.SelectedIndex && ClientList.SelectedIndex >= 0)
                 {
                     mac = s_list[ClientList.SelectedIndex].MACAddress;
                 }
                 // Column 0 uses the default order. Any other column uses the one chosen by a
                 // header click.
-                if (0 == (int)WiDiClient.s_SortColumn)
+                if (WiDiClient.SortColumn.NO_COLUMN == WiDiClient.s_SortColumn)
                 {
                     s_list.Sort(WiDiClient.DefaultCompare);
                 }
@@ -2990,7 +2990,7 @@ namespace WiDiApp
         private void Sort(string sortBy, ListSortDirection direction)
         {
             String mac = "";
-            if (s_list.Count > ClientList.SelectedIndex && (int)ClientList.SelectedIndex >= 0)
+            if (s_list.Count > ClientList.SelectedIndex && ClientList.SelectedIndex >= 0)
             {
                 mac = s_list[ClientList.SelectedIndex].MACAddress;
             }
@@ -3589,9 +3589,8 @@ namespace WiDiApp
             try
             {
                 int nResult = 0;
-                s_HomePage.m_Agent.FWUpdateINIVersions(fwUpdateFile, pLibVersion, (uint)256, pTVVersion, (uint)256);
+                s_HomePage.m_Agent.FWUpdateINIVersions(fwUpdateFile, pLibVersion, 256, pTVVersion, 256);
                 String strBuff = pLibVersion.ToString();
-                String strTVVersion = pTVVersion.ToString();
 
                 s_HomePage.m_Agent.FWUpdateCompareVersions(strBuff, pRecvdFWVersion, out nResult); // returns 1 if current is less than new
 
