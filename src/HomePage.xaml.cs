@@ -2126,18 +2126,18 @@ namespace WiDiApp
                 case _tagAudioNotifications.AUDIO_MODE_CHANGED:
                     try
                     {
-                        int fNewFormat, n1, n2, n3;
-                        s_HomePage.m_Agent.CheckAudioMode(out fNewFormat, out n1, out n2, out n3);
+                        int fNewFormat, nSampleRate, nNumberOfChannels, nSampleSize;
+                        s_HomePage.m_Agent.CheckAudioMode(out fNewFormat, out nSampleRate, out nNumberOfChannels, out nSampleSize);
                         if (fNewFormat == 1) // supported
                         {
                             // Only 48000 or 44100 Hz, 2 channels, 16 or 32 bits gives the
                             // settings-changed message. A supported format outside these values
                             // shows nothing.
-                            if (n1 == 48000 || n1 == 44100)
+                            if (nSampleRate == 48000 || nSampleRate == 44100)
                             {
-                                if (n2 == 2)
+                                if (nNumberOfChannels == 2)
                                 {
-                                    if (n3 == 32 || n3 == 16)
+                                    if (nSampleSize == 32 || nSampleSize == 16)
                                     {
                                         MsgBox.AUDIO_SETTINGS_CHANGED();
                                         // This break leaves the switch from inside the nested ifs.
@@ -2183,11 +2183,11 @@ namespace WiDiApp
                 case Notify_Ids.Topology_Configured:
                     // The agent reports 0 or non-zero. Repeats of the current radio state return
                     // at once, which also skips the RefreshButtonState at the end of this method.
-                    bool b = value.ToInt32() != 0;
-                    if (b == s_bRadioOn)
+                    bool bRadioOn = value.ToInt32() != 0;
+                    if (bRadioOn == s_bRadioOn)
                         return;
-                    s_bRadioOn = b;
-                    if (b)
+                    s_bRadioOn = bRadioOn;
+                    if (bRadioOn)
                     {
                     }
                     else
