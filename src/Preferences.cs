@@ -5,12 +5,11 @@ namespace WiDiApp
     using System.Text;
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Markup;
     using System.Windows.Media.Animation;
     using System.Windows.Navigation;
     using WiDiAgentLib;
 
-    public partial class Preferences : Page, IComponentConnector
+    public partial class Preferences : Page
     {
         public static bool s_bApply = false;
         public static bool s_bCancel = false;
@@ -128,10 +127,10 @@ namespace WiDiApp
         {
             try
             {
-                int num;
+                int nDSSim;
                 // 0 selects standard discovery, and any other value selects simulated discovery.
-                HomePage.s_HomePage.m_Agent.get_DSSim(out num);
-                if (num == 0)
+                HomePage.s_HomePage.m_Agent.get_DSSim(out nDSSim);
+                if (nDSSim == 0)
                 {
                     this.L2SDDiscovery.IsChecked = true;
                 }
@@ -140,9 +139,9 @@ namespace WiDiApp
                     this.SimDiscovery.IsChecked = true;
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Utils.HandleException(exception1);
+                Utils.HandleException(exception);
             }
         }
 
@@ -150,13 +149,13 @@ namespace WiDiApp
         {
             try
             {
-                int num;
+                int nValue;
                 // This 255-character buffer is reused for each string read from the agent. Every
                 // read overwrites the previous contents.
-                StringBuilder outStr = new StringBuilder(0xff);
-                HomePage.s_HomePage.m_Agent.get_SessionName(outStr, 0xff);
+                StringBuilder outStr = new StringBuilder(255);
+                HomePage.s_HomePage.m_Agent.get_SessionName(outStr, 255);
                 this.SessionName.Text = outStr.ToString();
-                HomePage.s_HomePage.m_Agent.get_TargetIP(outStr, 0xff);
+                HomePage.s_HomePage.m_Agent.get_TargetIP(outStr, 255);
                 this.DestIP.Text = outStr.ToString();
                 int portNumber = -1;
                 HomePage.s_HomePage.m_Agent.get_NetPort(out portNumber);
@@ -176,17 +175,16 @@ namespace WiDiApp
                 this.AvgBitrate.Text = bitrates.ToString();
                 HomePage.s_HomePage.m_Agent.get_EncBitrateMax(out bitrates);
                 this.MaxBitrate.Text = bitrates.ToString();
-                HomePage.s_HomePage.m_Agent.get_EncFramerate(out num);
+                HomePage.s_HomePage.m_Agent.get_EncFramerate(out nValue);
                 // The framerate items run from 1 to 30 at indexes 0 to 29. A framerate of 30
                 // selects index 29. A value outside 1..30 gives an index with no matching item.
-                this.VideoFramerate.SelectedIndex = num - 1;
+                this.VideoFramerate.SelectedIndex = nValue - 1;
                 // An empty host name resolves to the local machine's own addresses.
-                IPHostEntry nipHostEntry = Dns.GetHostEntry("");
-                IPAddress[] ipAddressList = nipHostEntry.AddressList;
-                HomePage.s_HomePage.m_Agent.get_OutgoingIP(outStr, 0xff);
+                IPAddress[] ipAddressList = Dns.GetHostEntry("").AddressList;
+                HomePage.s_HomePage.m_Agent.get_OutgoingIP(outStr, 255);
                 // If the agent's outgoing IP is not among the listed addresses, the first entry
                 // (index 0) stays selected.
-                int num3 = 0;
+                int nSelectedIndex = 0;
                 int itemIndex = 0;
                 int index = 0;
                 while (index < ipAddressList.Length)
@@ -194,24 +192,24 @@ namespace WiDiApp
                     // Only address strings shorter than 16 characters are listed. Dotted IPv4 text
                     // fits, since its longest form is 15 characters, while longer IPv6 forms are
                     // skipped.
-                    if (ipAddressList[index].ToString().Length < 0x10)
+                    if (ipAddressList[index].ToString().Length < 16)
                     {
                         this.HostIP.Items.Add(ipAddressList[index].ToString());
                         if (ipAddressList[index].ToString() == outStr.ToString())
                         {
                             // itemIndex counts only the added entries, so it matches the ComboBox
                             // position even when addresses are skipped.
-                            num3 = itemIndex;
+                            nSelectedIndex = itemIndex;
                         }
                         itemIndex++;
                     }
                     index++;
                 }
-                this.HostIP.SelectedIndex = num3;
-                HomePage.s_HomePage.m_Agent.get_StreamingProtocol(out num);
+                this.HostIP.SelectedIndex = nSelectedIndex;
+                HomePage.s_HomePage.m_Agent.get_StreamingProtocol(out nValue);
                 // The agent reports 0 for RTP and any other value for UDP. SetStreamValuesToAgent
                 // writes 1 for UDP and 0 for RTP.
-                if (num == 0)
+                if (nValue == 0)
                 {
                     this.UDP.IsChecked = false;
                     this.RTP.IsChecked = true;
@@ -221,8 +219,8 @@ namespace WiDiApp
                     this.UDP.IsChecked = true;
                     this.RTP.IsChecked = false;
                 }
-                HomePage.s_HomePage.m_Agent.get_ConnectionlessStream(out num);
-                if (num == 0)
+                HomePage.s_HomePage.m_Agent.get_ConnectionlessStream(out nValue);
+                if (nValue == 0)
                 {
                     this.ConnectionlessStream.IsChecked = false;
                 }
@@ -230,8 +228,8 @@ namespace WiDiApp
                 {
                     this.ConnectionlessStream.IsChecked = true;
                 }
-                HomePage.s_HomePage.m_Agent.get_DSSim(out num);
-                if (num == 0)
+                HomePage.s_HomePage.m_Agent.get_DSSim(out nValue);
+                if (nValue == 0)
                 {
                     this.L2SDDiscovery.IsChecked = false;
                 }
@@ -239,8 +237,8 @@ namespace WiDiApp
                 {
                     this.SimDiscovery.IsChecked = true;
                 }
-                HomePage.s_HomePage.m_Agent.get_ShowStats(out num);
-                if (num == 0)
+                HomePage.s_HomePage.m_Agent.get_ShowStats(out nValue);
+                if (nValue == 0)
                 {
                     this.ShowStats.IsChecked = false;
                 }
@@ -249,9 +247,9 @@ namespace WiDiApp
                     this.ShowStats.IsChecked = true;
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Utils.HandleException(exception1);
+                Utils.HandleException(exception);
             }
         }
 
@@ -259,12 +257,10 @@ namespace WiDiApp
         {
             try
             {
-                bool? isChecked;
-                isChecked = this.L2SDDiscovery.IsChecked;
                 // The discovery mode is switched only when the radio choice differs from
                 // HomePage.s_nDSSim. DeinitDnS runs while the old mode is still recorded. Then the
                 // static and the agent are updated, and InitDnS starts under the new mode.
-                if ((!isChecked.GetValueOrDefault() || !isChecked.HasValue) && (1 != HomePage.s_nDSSim))
+                if ((this.L2SDDiscovery.IsChecked != true) && (1 != HomePage.s_nDSSim))
                 {
                     HomePage.s_HomePage.DeinitDnS();
                     HomePage.s_nDSSim = 1;
@@ -273,8 +269,7 @@ namespace WiDiApp
                 }
                 else
                 {
-                    isChecked = this.L2SDDiscovery.IsChecked;
-                    if ((isChecked.GetValueOrDefault() && isChecked.HasValue) && (HomePage.s_nDSSim != 0))
+                    if ((this.L2SDDiscovery.IsChecked == true) && (HomePage.s_nDSSim != 0))
                     {
                         HomePage.s_HomePage.DeinitDnS();
                         HomePage.s_nDSSim = 0;
@@ -283,9 +278,9 @@ namespace WiDiApp
                     }
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Utils.HandleException(exception1);
+                Utils.HandleException(exception);
             }
         }
 
@@ -293,40 +288,25 @@ namespace WiDiApp
         {
             try
             {
-                string szValue = this.SessionName.Text;
-                HomePage.s_HomePage.m_Agent.put_SessionName(szValue);
+                HomePage.s_HomePage.m_Agent.put_SessionName(this.SessionName.Text);
                 // A selection in HostIP is required. If SelectedIndex is -1, the indexer throws
                 // and none of the later stream values are written.
-                szValue = this.HostIP.Items[this.HostIP.SelectedIndex].ToString();
-                HomePage.s_HomePage.m_Agent.put_OutgoingIP(szValue);
-                szValue = this.DestIP.Text;
-                HomePage.s_HomePage.m_Agent.put_TargetIP(szValue);
+                HomePage.s_HomePage.m_Agent.put_OutgoingIP(this.HostIP.Items[this.HostIP.SelectedIndex].ToString());
+                HomePage.s_HomePage.m_Agent.put_TargetIP(this.DestIP.Text);
                 // Convert throws on empty or non-numeric text. The catch below then stops the
                 // method, so fields after the failing one are not sent to the agent.
-                int num2 = Convert.ToInt32(this.PortNumber.Text);
-                HomePage.s_HomePage.m_Agent.put_NetPort(num2);
-                uint bitrate = Convert.ToUInt32(this.MinBitrate.Text);
-                HomePage.s_HomePage.m_Agent.put_EncBitrateMin(bitrate);
-                uint num4 = Convert.ToUInt32(this.VBVBufferSize.Text);
-                HomePage.s_HomePage.m_Agent.put_EncVBVBufferSize(num4);
-                uint num5 = Convert.ToUInt32(this.AvgBitrate.Text);
-                HomePage.s_HomePage.m_Agent.put_EncBitrateAvg(num5);
-                uint num6 = Convert.ToUInt32(this.MaxAvgBitrate.Text);
-                HomePage.s_HomePage.m_Agent.put_EncBitrateMaxAverage(num6);
-                uint num7 = Convert.ToUInt32(this.MaxBitrate.Text);
-                HomePage.s_HomePage.m_Agent.put_EncBitrateMax(num7);
+                HomePage.s_HomePage.m_Agent.put_NetPort(Convert.ToInt32(this.PortNumber.Text));
+                HomePage.s_HomePage.m_Agent.put_EncBitrateMin(Convert.ToUInt32(this.MinBitrate.Text));
+                HomePage.s_HomePage.m_Agent.put_EncVBVBufferSize(Convert.ToUInt32(this.VBVBufferSize.Text));
+                HomePage.s_HomePage.m_Agent.put_EncBitrateAvg(Convert.ToUInt32(this.AvgBitrate.Text));
+                HomePage.s_HomePage.m_Agent.put_EncBitrateMaxAverage(Convert.ToUInt32(this.MaxAvgBitrate.Text));
+                HomePage.s_HomePage.m_Agent.put_EncBitrateMax(Convert.ToUInt32(this.MaxBitrate.Text));
                 // This is the inverse of the load mapping: index 0 stores framerate 1.
-                int framerate = this.VideoFramerate.SelectedIndex + 1;
-                HomePage.s_HomePage.m_Agent.put_EncFramerate(framerate);
-                uint num1 = Convert.ToUInt32(this.VBRMode.Text);
-                HomePage.s_HomePage.m_Agent.put_EncVBRMode(num1);
-                IWiDiAgent agent1 = HomePage.s_HomePage.m_Agent;
-                bool? isChecked = this.ShowStats.IsChecked;
+                HomePage.s_HomePage.m_Agent.put_EncFramerate(this.VideoFramerate.SelectedIndex + 1);
+                HomePage.s_HomePage.m_Agent.put_EncVBRMode(Convert.ToUInt32(this.VBRMode.Text));
                 // A null IsChecked is treated as unchecked and stored as 0.
-                bool flag1 = isChecked.GetValueOrDefault() && isChecked.HasValue;
-                agent1.put_ShowStats(flag1 ? 1 : 0);
-                isChecked = this.ConnectionlessStream.IsChecked;
-                if (isChecked.GetValueOrDefault() && isChecked.HasValue)
+                HomePage.s_HomePage.m_Agent.put_ShowStats(this.ShowStats.IsChecked == true ? 1 : 0);
+                if (this.ConnectionlessStream.IsChecked == true)
                 {
                     HomePage.s_HomePage.m_Agent.put_ConnectionlessStream(1);
                     // HomePage.s_nConnectionlessStream is kept equal to the value just written to
@@ -338,8 +318,7 @@ namespace WiDiApp
                     HomePage.s_HomePage.m_Agent.put_ConnectionlessStream(0);
                     HomePage.s_nConnectionlessStream = 0;
                 }
-                isChecked = this.UDP.IsChecked;
-                if (isChecked.GetValueOrDefault() && isChecked.HasValue)
+                if (this.UDP.IsChecked == true)
                 {
                     HomePage.s_HomePage.m_Agent.put_StreamingProtocol(1);
                 }
@@ -348,9 +327,9 @@ namespace WiDiApp
                     HomePage.s_HomePage.m_Agent.put_StreamingProtocol(0);
                 }
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                Utils.HandleException(exception1);
+                Utils.HandleException(exception);
             }
         }
     }
