@@ -62,10 +62,10 @@ namespace WiDiApp
       this.ProgressBar.Visibility = System.Windows.Visibility.Hidden;
 
       //*** scope encompasses the below StringBuilders ***
-      StringBuilder value = new StringBuilder(255);
+      StringBuilder sbIniFW = new StringBuilder(255);
       // The buffers are 255 characters but their size is passed as 256 below, so they can fill
       // before the call reaches that limit.
-      StringBuilder value2 = new StringBuilder(255);
+      StringBuilder sbIniFile = new StringBuilder(255);
 
       Adapter_Firmware_Update_INI_File = "FWUpdate.ini"; //Firmware Update File Name
       //**************** Check Firmware version on the Adapter ********************
@@ -77,8 +77,8 @@ namespace WiDiApp
       // file is read.
       if (EntryPoint.s_bAllScreens)
       {
-        value.Append(Adapter_FW_Version);
-        value2.Append(Adapter_FW_Version);
+        sbIniFW.Append(Adapter_FW_Version);
+        sbIniFile.Append(Adapter_FW_Version);
       }
       else
       {
@@ -87,8 +87,8 @@ namespace WiDiApp
           //Get Firmware Update Version from the Firmware Update File
           HomePage.s_HomePage.m_Agent.FWUpdateINIVersions(
             Adapter_Firmware_Update_INI_File, 
-            value, 256, 
-            value2, 256);
+            sbIniFW, 256, 
+            sbIniFile, 256);
         }
         catch (Exception ex)
         {
@@ -104,9 +104,9 @@ namespace WiDiApp
       }
 
       //after getting the FWUPdate version need to write string with Version Numbers.
-      string Adapter_FW_Update_Version = value.ToString();
+      string Adapter_FW_Update_Version = sbIniFW.ToString();
       // The second update version is read but not shown on this page.
-      string Adapter_FW_Update_Version2 = value2.ToString();
+      string Adapter_FW_Update_Version2 = sbIniFile.ToString();
 
       //Hide all lines 8/23/2012
       HideAllLabels();
@@ -228,8 +228,6 @@ namespace WiDiApp
 
       HomePage.s_HomePage.m_Agent.
         get_FWUpdateStatus(out _FWResp, out CurByteCount, out TotalByteCount, out CurPercentage, out ReadyForReset, out UpdateStatus);
-
-      StringBuilder value = new StringBuilder(255);
 
       //update the progress bar ansd the Current byte status
       this.ProgressBar.Value = CurPercentage;
