@@ -197,7 +197,7 @@ namespace WiDiApp
                 // Walking backwards keeps the remaining indexes valid after each Remove.
                 for (int x = strName.Length - 1; x >= 0; x--)
                 {
-                    if ((char)' ' > strName[x] || strName[x] > (char)'~' || strName[x] == '-')
+                    if (' ' > strName[x] || strName[x] > '~' || strName[x] == '-')
                     {
                         strName = strName.Remove(x, 1);
                         bCharReplaced = true;
@@ -485,7 +485,6 @@ namespace WiDiApp
                     {
                         HomePage.s_HomePage.m_Agent.FWUpdateINIVersions(szFwUpdateFileKeyval, sbIniFW, 256, sbIniFile, 256);
                         String szIniVersion = sbIniFW.ToString();
-                        sbIniFile.ToString();
 
                         HomePage.s_HomePage.m_Agent.FWUpdateCompareVersions(szAdapterVersion, "1.1.13.0", out nRetVal);
                         if (nRetVal < 0)
