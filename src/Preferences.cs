@@ -7,7 +7,6 @@ namespace WiDiApp
     using System.Windows.Controls;
     using System.Windows.Media.Animation;
     using System.Windows.Navigation;
-    using WiDiAgentLib;
 
     public partial class Preferences : Page
     {
